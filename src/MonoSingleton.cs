@@ -1,0 +1,55 @@
+using UnityEngine;
+
+public abstract class MonoSingleton<T> : MonoBehaviour
+    where T : MonoBehaviour
+{
+    private static T m_Instance;
+    /// <summary>
+    /// The first instance is kept. A later duplicate destroys its own GameObject, after its root
+    /// was already marked persistent.
+    /// </summary>
+    protected virtual void Awake()
+    {
+        DontDestroyChildOnLoad(this.gameObject);
+        if (m_Instance == null)
+        {
+            m_Instance = this as T;
+        }
+        else
+        {
+            Destroy(this.gameObject);
+        }
+    }
+    public static T Instance
+    {
+        get
+        {
+            if (m_Instance == null)
+            {
+                // A scene instance is preferred. Only when none exists is a hidden object created,
+                // which is neither saved nor shown in the hierarchy.
+                m_Instance = FindObjectOfType(typeof(T)) as T;
+                if (m_Instance == null)
+                {
+                    GameObject go = new GameObject()
+                    {
+                        hideFlags = HideFlags.HideAndDontSave
+                    };
+                    m_Instance = go.AddComponent(typeof(T)) as T;
+                }
+            }
+            return m_Instance;
+        }
+    }
+
+    public static void DontDestroyChildOnLoad(GameObject child)
+    {
+        Transform parent = child.transform;
+        // DontDestroyOnLoad only works on root objects, so the topmost ancestor is marked.
+        while (parent.parent != null)
+        {
+            parent = parent.parent;
+        }
+        DontDestroyOnLoad(parent.gameObject);
+    }
+}
