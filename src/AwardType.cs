@@ -1,0 +1,6 @@
+public enum AwardType
+{
+    Gold,
+    SmokeBall,
+    HeavyBall
+}

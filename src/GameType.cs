@@ -1,0 +1,7 @@
+public enum GameType
+{
+    Ball,
+    Cube,
+    CubeSZ,
+    BallSZ
+}

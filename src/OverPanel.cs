@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class OverPanel : BasePanel {
+	public void Show(bool isWin)
+	{
+		Show();
+	}
+}
