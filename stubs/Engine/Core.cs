@@ -340,14 +340,13 @@ namespace UnityEngine
         {
             Time.frameCount++;
             Time.time += Time.deltaTime;
-            Physics.Step();
-            List<MonoBehaviour> live = Live();
-            foreach (MonoBehaviour b in live.Where(b => !b.started))
+            foreach (MonoBehaviour b in Live().Where(b => !b.started))
             {
                 b.started = true;
                 Messages.Send(b, "Start");
             }
-            foreach (MonoBehaviour b in live.Where(b => b.gameObject.activeInHierarchy)) Messages.Send(b, "Update");
+            Physics.Step();
+            foreach (MonoBehaviour b in Live()) Messages.Send(b, "Update");
             foreach (var due in invokes.Where(i => i.time <= Time.time + 0.0001f).ToList())
             {
                 invokes.Remove(due);

@@ -1,0 +1,62 @@
+using System.Collections.Generic;
+using System.Linq;
+using EngineHost;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The rules the play jobs rest on.</summary>
+public class RuleTests
+{
+    [Fact]
+    public void TimerTasksRepeatTheirCountAndCanBeReplacedOrDeleted()
+    {
+        Play.Fresh();
+        TimerSystem timer = MonoSingleton<TimerSystem>.Instance;
+        var calls = new List<string>();
+        timer.AddTimeTask(() => calls.Add("three"), 0.1f, 3);
+        int replaced = timer.AddTimeTask(() => calls.Add("old"), 0.1f, 1);
+        int deleted = timer.AddTimeTask(() => calls.Add("deleted"), 0.1f, 0);
+        Assert.True(timer.ReplaceTimeTask(replaced, () => calls.Add("new"), 0.2f, 1));
+        Play.Run("wait 0.15");
+        Assert.True(timer.DeleteTimeTask(deleted));
+        Play.Run("wait 1");
+        Assert.Equal(3, calls.Count(c => c == "three"));
+        Assert.Equal(new[] { "new" }, calls.Where(c => c == "new" || c == "old"));
+        Assert.Single(calls, "deleted");
+        Assert.False(timer.DeleteTimeTask(replaced));
+        Assert.False(timer.ReplaceTimeTask(replaced, () => { }, 1f));
+    }
+
+    [Fact]
+    public void ThePoolReusesReturnedObjectsAndKeepsEachOnlyOnce()
+    {
+        Play.Fresh();
+        ObjectPool pool = MonoSingleton<ObjectPool>.Instance;
+        GameObject first = pool.Spawn("Explode", "");
+        pool.Unspawn(first);
+        pool.Unspawn(first);
+        Assert.False(first.activeSelf);
+        Assert.Same(first, pool.Spawn("Explode", ""));
+        Assert.NotSame(first, pool.Spawn("Explode", ""));
+        GameObject item = pool.Spawn("DialItem", "UI/", first.transform);
+        Assert.Same(first.transform, item.transform.parent);
+        pool.UnspawnAll();
+        Assert.DoesNotContain(Host.Objects, g => g.activeInHierarchy && (g.name == "Explode" || g.name == "DialItem"));
+    }
+
+    [Theory]
+    [InlineData(1, 1, 2)]
+    [InlineData(6, 2, 4)]
+    [InlineData(10, 5, 8)]
+    [InlineData(16, 10, 14)]
+    public void NextPieceLevelsWidenWithTheStage(int stage, int lowest, int highest)
+    {
+        Play.Fresh("click cubeSZBtn");
+        ModelInfo info = Play.Mode(GameType.CubeSZ);
+        int saved = info.Level;
+        info.Level = stage;
+        var levels = Enumerable.Range(0, 400).Select(i => MonoSingleton<BattleManager>.Instance.GetLevel()).ToList();
+        info.Level = saved;
+        Assert.Equal((lowest, highest), (levels.Min(), levels.Max()));
+    }
+}
