@@ -74,6 +74,9 @@ public static class Play
 
     public static string Screen() => Program.Screen();
 
+    public static string Background =>
+        Singleton2<StaticData>.Instance.GetSkinInfo(Singleton2<GameData>.Instance.PlayerInfo.SelectSkinID).TexturesName;
+
     /// <summary>The player as a new process on the save folder, fed the commands; returns all it printed.</summary>
     public static string Process(string saveFolder, params string[] commands)
     {

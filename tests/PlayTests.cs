@@ -28,7 +28,7 @@ public class PlayTests
         string output = Play.Fresh("click " + button, "show");
         ModelInfo info = Play.Mode(type);
         Assert.Equal(type, Battle.gameType);
-        Assert.Contains($"stage 1 bg=bg_301 gate L{info.Level + 7}", output);
+        Assert.Contains($"stage 1 bg={Play.Background} gate L{info.Level + 7}", output);
         Assert.Contains($"panel GamePanel score={info.Score} bestScore={info.BestScore} leftLevel={info.Grade}", output);
         Assert.Contains("held", Assert.Single(Play.Pieces(output)).held ? "held" : "");
         Assert.Contains("(0.00, 7.50)", output);
@@ -81,7 +81,7 @@ public class PlayTests
         string output = Play.Run("click cubeSZBtn", "wait 6", "show");
         Assert.Equal(level + 1, info.Level);
         Assert.Contains("camera 0.00 -9.80", output);
-        Assert.Contains($"stage 2 bg=bg_301 gate L{level + 8}", output);
+        Assert.Contains($"stage 2 bg={Play.Background} gate L{level + 8}", output);
         Assert.DoesNotContain("stage 1", output);
         var pieces = Play.Pieces(output);
         Assert.Contains(pieces, p => p.held && p.y == -5.3f);

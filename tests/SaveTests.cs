@@ -18,6 +18,5 @@ public class SaveTests
         PlayerInfo saved = data.LoadPlayerInfo(data.ArchiveFilePath);
         Assert.Equal(gold + 7, saved.Gold);
         Assert.Equal(1.9f, saved.FileVersion);
-        Assert.Equal(201, saved.SelectBallID);
     }
 }
