@@ -59,4 +59,19 @@ public class RuleTests
         info.Level = saved;
         Assert.Equal((lowest, highest), (levels.Min(), levels.Max()));
     }
+
+    [Fact]
+    public void ThePieceIsNotReleasedWhileItOverlapsAPieceOfAnotherLevel()
+    {
+        Play.Fresh();
+        var column = new List<(int, float, float)>();
+        for (int i = 0; i < 15; i++)
+        {
+            column.Add((i % 2 == 0 ? 3 : 2, 0f, -1.65f + 0.65f * i));
+        }
+        Play.Mode(GameType.Cube).CubeDataList = Play.Pile(column.ToArray());
+        Play.Run("click cubeBtn", "wait 1", "drag 0", "wait 1");
+        Assert.Contains(Play.Pieces(Play.Screen()), p => p.held && p.y == 7.5f);
+        Assert.Equal(15, Play.Pieces(Play.Screen()).Count(p => !p.held));
+    }
 }

@@ -21,7 +21,6 @@ namespace UnityEngine
             return aNull || bNull ? aNull && bNull : ReferenceEquals(a, b);
         }
         public static bool operator !=(Object a, Object b) => !(a == b);
-        public static implicit operator bool(Object o) => o != null;
 
         public static void Destroy(Object o)
         {
@@ -176,9 +175,7 @@ namespace UnityEngine
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
         public override string name { get => gameObject.name; set => gameObject.name = value; }
-        public string tag { get => gameObject.tag; set => gameObject.tag = value; }
         public T GetComponent<T>() => gameObject.GetComponent<T>();
-        public T[] GetComponents<T>() => gameObject.GetComponents<T>();
         public T GetComponentInChildren<T>() => GetComponentsInChildren<T>().FirstOrDefault();
         public T[] GetComponentsInChildren<T>() =>
             gameObject.Tree().Where(g => g == gameObject || g.activeInHierarchy).SelectMany(g => g.components.OfType<T>()).ToArray();
@@ -264,8 +261,7 @@ namespace UnityEngine
             value?.children.Add(this);
         }
 
-        Vector3 lossyScale => parentTransform == null ? localScale : Vector3.Scale(parentTransform.lossyScale, localScale);
-        internal Vector3 worldScale => lossyScale;
+        internal Vector3 lossyScale => parentTransform == null ? localScale : Vector3.Scale(parentTransform.lossyScale, localScale);
 
         public Vector3 position
         {
@@ -292,7 +288,6 @@ namespace UnityEngine
 
         public Vector3 eulerAngles => rotation.eulerAngles;
         public Vector3 up => rotation * Vector3.up;
-        public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
     }
 

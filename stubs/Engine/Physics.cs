@@ -36,7 +36,7 @@ namespace UnityEngine
         {
             get
             {
-                Vector3 s = Vector3.Scale(extent, transform.worldScale) / 2f;
+                Vector3 s = Vector3.Scale(extent, transform.lossyScale) / 2f;
                 return new Vector3(Math.Abs(s.x), Math.Abs(s.y), Math.Abs(s.z));
             }
         }
