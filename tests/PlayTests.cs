@@ -30,8 +30,7 @@ public class PlayTests
         Assert.Equal(type, Battle.gameType);
         Assert.Contains($"stage 1 bg={Play.Background} gate L{info.Level + 7}", output);
         Assert.Contains($"panel GamePanel score={info.Score} bestScore={info.BestScore} leftLevel={info.Grade}", output);
-        Assert.Contains("held", Assert.Single(Play.Pieces(output)).held ? "held" : "");
-        Assert.Contains("(0.00, 7.50)", output);
+        Assert.Equal((true, 0f, 7.5f), Assert.Single(Play.Pieces(output)) is var p ? (p.held, p.x, p.y) : default);
     }
 
     [Fact]
