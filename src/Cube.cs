@@ -382,6 +382,9 @@ public class Cube : MonoBehaviour
 
     public void Recycle()
     {
+        // A shuffle ball recycled early drops its pending Recycle, which would else take it back
+        // from the pool after it is handed out again.
+        CancelInvoke("Recycle");
         CloseRigidbody();
         // Special balls are never removed from CubeManager here; only normal pieces are.
         if (!isShuffleBall&&!isSmokeBall)
@@ -411,6 +414,10 @@ public class Cube : MonoBehaviour
     /// </summary>
     public void BornAnim(float size)
     {
+        if(sequence!=null)
+        {
+            sequence.Kill();
+        }
         sequence = DOTween.Sequence()
            .Append(transform.DOScale(new Vector3(size * 1.5f, size * 1.5f, size * 1.5f), 0.15f))
            .Append(transform.DOScale(new Vector3(size * 0.8f, size * 0.8f, size * 0.8f), 0.15f))

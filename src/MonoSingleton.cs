@@ -5,15 +5,15 @@ public abstract class MonoSingleton<T> : MonoBehaviour
 {
     private static T m_Instance;
     /// <summary>
-    /// The first instance is kept. A later duplicate destroys its own GameObject, after its root
-    /// was already marked persistent.
+    /// The first instance is kept, also when Instance already found it before this Awake, and its
+    /// root is marked persistent. A later duplicate destroys its own GameObject.
     /// </summary>
     protected virtual void Awake()
     {
-        DontDestroyChildOnLoad(this.gameObject);
-        if (m_Instance == null)
+        if (m_Instance == null || m_Instance == this)
         {
             m_Instance = this as T;
+            DontDestroyChildOnLoad(this.gameObject);
         }
         else
         {

@@ -161,19 +161,18 @@ public class TimerSystem : MonoSingleton<TimerSystem>
         //按时间来的
 
         PETimeTask tempTimeTask;
-        for (int i = 0; i < taskTimeList.Count; i++)
+        // A callback may delete or replace tasks, its own too, so the pass runs over a copy, skips
+        // a task that is no longer listed and removes a finished one by reference.
+        PETimeTask[] tasks = taskTimeList.ToArray();
+        for (int i = 0; i < tasks.Length; i++)
         {
-            tempTimeTask = taskTimeList[i];
-            if ((tempTimeTask.isRealtime == true && realtime >= tempTimeTask.destTime) ||
-                (tempTimeTask.isRealtime == false) && curTime >= tempTimeTask.destTime)
+            tempTimeTask = tasks[i];
+            if (taskTimeList.Contains(tempTimeTask) && ((tempTimeTask.isRealtime == true && realtime >= tempTimeTask.destTime) ||
+                (tempTimeTask.isRealtime == false) && curTime >= tempTimeTask.destTime))
             {
-                if (tempTimeTask.CallCallBack())
+                if (tempTimeTask.CallCallBack() && taskTimeList.Remove(tempTimeTask))
                 {
                     tempTidList.Add(tempTimeTask.id);
-                    // Removing at i shifts the rest down, so i is stepped back to avoid skipping
-                    // the next task.
-                    taskTimeList.RemoveAt(i);
-                    i--;
                 }
             }
         }
@@ -190,17 +189,16 @@ public class TimerSystem : MonoSingleton<TimerSystem>
         tempTaskFrameList.Clear();
 
         PEFrameTask tempFrameTask;
-        for (int i = 0; i < taskFrameList.Count; i++)
+        PEFrameTask[] tasks = taskFrameList.ToArray();
+        for (int i = 0; i < tasks.Length; i++)
         {
-            tempFrameTask = taskFrameList[i];
+            tempFrameTask = tasks[i];
             //按帧率来的
-            if (Time.frameCount >= tempFrameTask.destFrame)
+            if (taskFrameList.Contains(tempFrameTask) && Time.frameCount >= tempFrameTask.destFrame)
             {
-                if (tempFrameTask.CallCallBack())
+                if (tempFrameTask.CallCallBack() && taskFrameList.Remove(tempFrameTask))
                 {
                     tempTidList.Add(tempFrameTask.id);
-                    taskFrameList.RemoveAt(i);
-                    i--;
                 }
             }
         }

@@ -110,17 +110,19 @@ public class PlayTests
     public void HeavyBallIsSpentAndPushesThePiecesItHitsThenGoes()
     {
         ModelInfo info = Play.Mode(GameType.Cube);
-        info.HeavyBallCount = 1;
+        info.HeavyBallCount = 2;
         Play.Fresh();
         info.CubeDataList = Play.Pile((2, -1f, -1f), (3, -1f, 0f), (4, -1f, 1f), (5, -1f, 2f), (6, -1f, 3f), (7, -1f, 4f));
         Play.Run("click cubeBtn", "wait 2");
         var before = Play.Pieces(Play.Screen()).Where(p => !p.held).ToList();
         Play.Run("click rightProp");
-        Assert.Equal(0, info.HeavyBallCount);
+        Assert.Equal(1, info.HeavyBallCount);
         Assert.Contains("held L0 (0.00, 7.50)", Play.Screen());
         Play.Run("drag 0", "wait 0.9");
         Assert.DoesNotContain("L0", Play.Screen());
         Assert.NotEqual(before, Play.Pieces(Play.Screen()).Where(p => !p.held).ToList());
+        Play.Run("click rightProp", "wait 0.5");
+        Assert.Contains("held L0 (0.00, 7.50)", Play.Screen());
     }
 
     [Fact]

@@ -17,12 +17,22 @@ public class RuleTests
         int replaced = timer.AddTimeTask(() => calls.Add("old"), 0.1f, 1);
         int deleted = timer.AddTimeTask(() => calls.Add("deleted"), 0.1f, 0);
         Assert.True(timer.ReplaceTimeTask(replaced, () => calls.Add("new"), 0.2f, 1));
+        int repeating = timer.AddTimeTask(() => calls.Add("repeating"), 0.1f, 0);
+        timer.AddTimeTask(() => { calls.Add("stop"); timer.DeleteTimeTask(repeating); }, 0.35f, 1);
+        timer.AddTimeTask(() => calls.Add("after"), 0.5f, 1);
+        int frames = timer.AddFrameTask(() => calls.Add("frame"), 1, 0);
+        timer.AddFrameTask(() => { calls.Add("frame stop"); timer.DeleteFrameTask(frames); }, 5, 1);
+        timer.AddFrameTask(() => calls.Add("frame after"), 10, 1);
         Play.Run("wait 0.15");
         Assert.True(timer.DeleteTimeTask(deleted));
         Play.Run("wait 1");
         Assert.Equal(3, calls.Count(c => c == "three"));
         Assert.Equal(new[] { "new" }, calls.Where(c => c == "new" || c == "old"));
         Assert.Single(calls, "deleted");
+        Assert.Equal(3, calls.Count(c => c == "repeating"));
+        Assert.Equal(5, calls.Count(c => c == "frame"));
+        Assert.Equal(new[] { "stop", "after" }, calls.Where(c => c == "stop" || c == "after"));
+        Assert.Equal(new[] { "frame stop", "frame after" }, calls.Where(c => c == "frame stop" || c == "frame after"));
         Assert.False(timer.DeleteTimeTask(replaced));
         Assert.False(timer.ReplaceTimeTask(replaced, () => { }, 1f));
     }

@@ -195,6 +195,7 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         public void Invoke(string methodName, float time) => Scene.invokes.Add((this, methodName, Time.time + time));
+        public void CancelInvoke(string methodName) => Scene.invokes.RemoveAll(i => i.target == this && i.method == methodName);
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
