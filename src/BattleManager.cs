@@ -71,7 +71,7 @@ public class BattleManager : MonoSingleton<BattleManager>
 				cubeInfo.x = cube.transform.position.x;
 				// Each stage sits 12.8 units lower, so adding (sceneCount-1)*12.8 maps y back to
 				// the first stage; e.g. y -10 in stage 2 is saved as 2.8.
-				cubeInfo.y = cube.transform.position.y + (float)(this.sceneCount - 1) * 12.8f;
+				cubeInfo.y = cube.transform.position.y + (this.sceneCount - 1) * 12.8f;
 				cubeInfo.z = cube.transform.position.z;
 				cubeInfo.rotationX = cube.transform.eulerAngles.x;
 				cubeInfo.rotationY = cube.transform.eulerAngles.y;
@@ -152,7 +152,6 @@ public class BattleManager : MonoSingleton<BattleManager>
 		// button does not also drop the piece.
 		if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer)
 		{
-			Touch[] touches = Input.touches;
 			if (Input.touchCount > 0)
 			{
 				int fingerId = Input.GetTouch(0).fingerId;
@@ -180,19 +179,19 @@ public class BattleManager : MonoSingleton<BattleManager>
 		}
 		if (Input.GetMouseButton(0))
 		{
-			float num = Input.mousePosition.x - this.oldMousePosX;
+			float deltaX = Input.mousePosition.x - this.oldMousePosX;
 			Vector3 position = this.cube.transform.position;
 			// Horizontal drag is scaled by frame time and speed, then clamped to x in [-2, 2], the
 			// width of the shaft.
-			position.x += num * Time.deltaTime * this.speed;
-			float num2 = 2f;
-			if (position.x > num2)
+			position.x += deltaX * Time.deltaTime * this.speed;
+			float maxX = 2f;
+			if (position.x > maxX)
 			{
-				position.x = num2;
+				position.x = maxX;
 			}
-			else if (position.x < -num2)
+			else if (position.x < -maxX)
 			{
-				position.x = -num2;
+				position.x = -maxX;
 			}
 			this.cube.transform.position = position;
 			this.oldMousePosX = Input.mousePosition.x;
@@ -223,7 +222,6 @@ public class BattleManager : MonoSingleton<BattleManager>
 		// Waits a fixed 0.4 s; the time argument is not used.
 		yield return new WaitForSeconds(0.4f);
 		this.CreateBall();
-		yield break;
 	}
 
 	public void CreateBall()
@@ -246,7 +244,7 @@ public class BattleManager : MonoSingleton<BattleManager>
 		Vector3 end = this.cube.transform.position + vector;
 		if (raycastHit.transform != null)
 		{
-			_ = raycastHit.point;
+			end = raycastHit.point;
 		}
 	}
 
@@ -257,20 +255,20 @@ public class BattleManager : MonoSingleton<BattleManager>
 	/// </summary>
 	public float GetSize(int levelNum)
 	{
-		int num = 0;
+		int shift = 0;
 		if (Singleton2<GameData>.Instance.ModelInfo.BestLevel > 11)
 		{
-			num = Singleton2<GameData>.Instance.ModelInfo.BestLevel - 11;
+			shift = Singleton2<GameData>.Instance.ModelInfo.BestLevel - 11;
 			if (Singleton2<GameData>.Instance.ModelInfo.Level > 15)
 			{
-				num -= 2;
+				shift -= 2;
 			}
 			else if (Singleton2<GameData>.Instance.ModelInfo.Level > 9)
 			{
-				num--;
+				shift--;
 			}
 		}
-		return 0.4f + (float)levelNum * 0.1f - (float)num * 0.1f;
+		return 0.4f + levelNum * 0.1f - shift * 0.1f;
 	}
 
 	/// <summary>
@@ -284,68 +282,68 @@ public class BattleManager : MonoSingleton<BattleManager>
 		{
 			return;
 		}
-		float num = 0.05f;
-		float num2 = (float)4 / num;
+		float step = 0.05f;
+		float rayCount = 4f / step;
 		float size = this.GetSize(this.nextLevel);
-		Vector3 vector = new Vector3(this.map1.origin.position.x - 2f, this.map1.origin.position.y + size / 2f, this.map1.origin.position.z);
-		List<bool> list = new List<bool>();
-		for (int i = 0; i < num2; i++)
+		Vector3 start = new Vector3(this.map1.origin.position.x - 2f, this.map1.origin.position.y + size / 2f, this.map1.origin.position.z);
+		List<bool> freeColumns = new List<bool>();
+		for (int i = 0; i < rayCount; i++)
 		{
-			Vector3 vector2 = Vector3.down * 10f;
+			Vector3 direction = Vector3.down * 10f;
 			// The start point is moved before the first cast, so rays cover x from -1.95 to +2.0
 			// around the origin.
-			Ray ray = new Ray(vector += new Vector3(num, 0f, 0f), vector2);
+			Ray ray = new Ray(start += new Vector3(step, 0f, 0f), direction);
 			RaycastHit raycastHit = default(RaycastHit);
 			int mask = LayerMask.GetMask(new string[]{
 				this.ballLayer
 			});
 			Physics.Raycast(ray, out raycastHit, 10f + size, mask);
-			Vector3 vector3 = vector + vector2;
-			bool flag = false;
+			Vector3 end = start + direction;
+			bool isSameLevel = false;
 			if (raycastHit.transform != null)
 			{
-				vector3 = raycastHit.point;
-				Cube component = raycastHit.transform.gameObject.GetComponent<Cube>();
-				if (component != null && component.levelNum == this.nextLevel)
+				end = raycastHit.point;
+				Cube hitCube = raycastHit.transform.gameObject.GetComponent<Cube>();
+				if (hitCube != null && hitCube.levelNum == this.nextLevel)
 				{
-					flag = true;
+					isSameLevel = true;
 				}
 			}
-			if (Vector3.Distance(vector, vector3) >= size || flag)
+			if (Vector3.Distance(start, end) >= size || isSameLevel)
 			{
-				list.Add(true);
+				freeColumns.Add(true);
 			}
 			else
 			{
-				list.Add(false);
+				freeColumns.Add(false);
 			}
-			Debug.DrawLine(vector, vector3, Color.red);
+			Debug.DrawLine(start, end, Color.red);
 		}
-		num2 = this.GetSize(this.nextLevel) / num;
-		bool flag2 = false;
-		for (int j = 0; j < list.Count; j++)
+		rayCount = size / step;
+		bool hasRoom = false;
+		for (int j = 0; j < freeColumns.Count; j++)
 		{
-			if (list[j])
+			if (freeColumns[j])
 			{
-				bool flag3 = true;
+				bool isWindowFree = true;
 				// Window spans size/0.05 rays centred on j; indexes outside the list are ignored,
 				// so edge columns need only the in-range part free.
-				for (int k = j - (int)(num2 / 2f); k < j + (int)(num2 / 2f); k++)
+				for (int k = j - (int)(rayCount / 2f); k < j + (int)(rayCount / 2f); k++)
 				{
-					if (k >= 0 && k < list.Count && !list[k])
+					if (k >= 0 && k < freeColumns.Count && !freeColumns[k])
 					{
-						flag3 = false;
+						isWindowFree = false;
 						break;
 					}
 				}
-				if (flag3)
+				if (isWindowFree)
 				{
-					flag2 = true;
+					hasRoom = true;
 					break;
 				}
 			}
 		}
-		if (!flag2)
+		if (!hasRoom)
 		{
 			this.isLayDown = false;
 			return;
@@ -420,8 +418,8 @@ public class BattleManager : MonoSingleton<BattleManager>
 	/// </summary>
 	public void CleanGlobule()
 	{
-		int num = Singleton2<GameData>.Instance.ModelInfo.Level - 1;
-		List<Cube> cubeInLevelList = Singleton2<CubeManager>.Instance.GetCubeInLevelList(this.numMax + num);
+		int stageOffset = Singleton2<GameData>.Instance.ModelInfo.Level - 1;
+		List<Cube> cubeInLevelList = Singleton2<CubeManager>.Instance.GetCubeInLevelList(this.numMax + stageOffset);
 		if (cubeInLevelList.Count > 0)
 		{
 			for (int i = 0; i < cubeInLevelList.Count; i++)
@@ -489,29 +487,25 @@ public class BattleManager : MonoSingleton<BattleManager>
 			if (this.textureList == null)
 			{
 				this.textureList = new List<Texture>();
-				int num = 0;
-				int num2 = 2;
+				int value = 2;
 				// Builds 32 textures in level order: 2 to 4096, then 8K to 4096K, then 8M to
 				// 4096M; level 1 maps to index 0.
 				for (int i = 0; i <= 11; i++)
 				{
-					this.textureList.Add(Resources.Load<Texture>("Textures/ballNum/ball_" + num2.ToString() + "_color"));
-					num2 *= 2;
-					num++;
+					this.textureList.Add(Resources.Load<Texture>("Textures/ballNum/ball_" + value.ToString() + "_color"));
+					value *= 2;
 				}
-				num2 = 8;
+				value = 8;
 				for (int j = 0; j <= 9; j++)
 				{
-					this.textureList.Add(Resources.Load<Texture>("Textures/ballNum/ball_" + num2.ToString() + "K_color"));
-					num2 *= 2;
-					num++;
+					this.textureList.Add(Resources.Load<Texture>("Textures/ballNum/ball_" + value.ToString() + "K_color"));
+					value *= 2;
 				}
-				num2 = 8;
+				value = 8;
 				for (int k = 0; k <= 9; k++)
 				{
-					this.textureList.Add(Resources.Load<Texture>("Textures/ballNum/ball_" + num2.ToString() + "M_color"));
-					num2 *= 2;
-					num++;
+					this.textureList.Add(Resources.Load<Texture>("Textures/ballNum/ball_" + value.ToString() + "M_color"));
+					value *= 2;
 				}
 			}
 			if (level > this.textureList.Count)
@@ -534,7 +528,7 @@ public class BattleManager : MonoSingleton<BattleManager>
 	{
 		if (this.colorList == null)
 		{
-			string[] array = new string[]
+			string[] colorCodes = new string[]
 			{
 				"#f95d5d",
 				"#ffaa00",
@@ -548,11 +542,11 @@ public class BattleManager : MonoSingleton<BattleManager>
 				"#ff6700",
 				"#ffffff"
 			};
-			this.colorList = new Color[array.Length];
-			for (int i = 0; i < array.Length; i++)
+			this.colorList = new Color[colorCodes.Length];
+			for (int i = 0; i < colorCodes.Length; i++)
 			{
 				Color color;
-				ColorUtility.TryParseHtmlString(array[i], out color);
+				ColorUtility.TryParseHtmlString(colorCodes[i], out color);
 				this.colorList[i] = color;
 			}
 		}
@@ -608,32 +602,32 @@ public class BattleManager : MonoSingleton<BattleManager>
 		}
 		if (isSmokeBall)
 		{
-			GameObject gameObject;
+			GameObject smokeBall;
 			if (gameType == GameType.BallSZ)
 			{
-				gameObject = MonoSingleton<ObjectPool>.Instance.Spawn("Ball_Joker", string.Empty, null);
+				smokeBall = MonoSingleton<ObjectPool>.Instance.Spawn("Ball_Joker", string.Empty, null);
 			}
 			else
 			{
-				gameObject = MonoSingleton<ObjectPool>.Instance.Spawn("Cube_Joker", string.Empty, null);
+				smokeBall = MonoSingleton<ObjectPool>.Instance.Spawn("Cube_Joker", string.Empty, null);
 			}
-			this.cube = gameObject.GetComponent<Cube>();
+			this.cube = smokeBall.GetComponent<Cube>();
 			this.cube.SetSmokeBall();
-			gameObject.transform.position = new Vector3(0f, this.map1.origin.transform.position.y, 0f);
+			smokeBall.transform.position = new Vector3(0f, this.map1.origin.transform.position.y, 0f);
 			return;
 		}
-		GameObject gameObject2;
+		GameObject shuffleBall;
 		if (gameType == GameType.BallSZ)
 		{
-			gameObject2 = MonoSingleton<ObjectPool>.Instance.Spawn("Ball_Shuffle", string.Empty, null);
+			shuffleBall = MonoSingleton<ObjectPool>.Instance.Spawn("Ball_Shuffle", string.Empty, null);
 		}
 		else
 		{
-			gameObject2 = MonoSingleton<ObjectPool>.Instance.Spawn("Cube_Shuffle", string.Empty, null);
+			shuffleBall = MonoSingleton<ObjectPool>.Instance.Spawn("Cube_Shuffle", string.Empty, null);
 		}
-		this.cube = gameObject2.GetComponent<Cube>();
+		this.cube = shuffleBall.GetComponent<Cube>();
 		this.cube.SetShuffleBall();
-		gameObject2.transform.position = new Vector3(0f, this.map1.origin.transform.position.y, 0f);
+		shuffleBall.transform.position = new Vector3(0f, this.map1.origin.transform.position.y, 0f);
 	}
 
 	public void ClearMap()
@@ -664,21 +658,21 @@ public class BattleManager : MonoSingleton<BattleManager>
 		Singleton2<GameData>.Instance.AddLevel();
 		this.NextScene(Singleton2<GameData>.Instance.ModelInfo.Level);
 		base.Invoke("MoveScene", 1.5f);
-		int num = 0;
+		int shift = 0;
 		if (Singleton2<GameData>.Instance.ModelInfo.BestLevel > 11)
 		{
-			num = Singleton2<GameData>.Instance.ModelInfo.BestLevel - 11;
+			shift = Singleton2<GameData>.Instance.ModelInfo.BestLevel - 11;
 			if (Singleton2<GameData>.Instance.ModelInfo.Level > 15)
 			{
-				num -= 2;
+				shift -= 2;
 			}
 			else if (Singleton2<GameData>.Instance.ModelInfo.Level > 9)
 			{
-				num--;
+				shift--;
 			}
 			// Once best level passes 11, pieces at or below the shifted minimum are removed and
 			// the rest re-levelled so their size follows the new GetSize shift.
-			List<Cube> cubeInLevelList = Singleton2<CubeManager>.Instance.GetCubeInLevelList(num);
+			List<Cube> cubeInLevelList = Singleton2<CubeManager>.Instance.GetCubeInLevelList(shift);
 			if (cubeInLevelList.Count > 0)
 			{
 				for (int i = 0; i < cubeInLevelList.Count; i++)
@@ -704,7 +698,7 @@ public class BattleManager : MonoSingleton<BattleManager>
 		this.map1 = this.CreationScene().GetComponent<SceneObjItem>();
 		// Stage n is placed at y = -(n-1)*12.8, matching the 12.8 camera step in MoveScene and the
 		// offset in SaveCubeInfo.
-		this.map1.transform.position = new Vector3(0f, (float)(this.sceneCount - 1) * -12.8f, 0f);
+		this.map1.transform.position = new Vector3(0f, (this.sceneCount - 1) * -12.8f, 0f);
 		if (this.sceneCount != 1)
 		{
 			// Every stage after the first opens its upper aisle so pieces fall in from the stage
