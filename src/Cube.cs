@@ -118,8 +118,7 @@ public class Cube : MonoBehaviour
 
     public void SetMest(string name)
     {
-        Mesh new2 = Resources.Load<Mesh>("Cube/Ball/"+name);
-        mesh.mesh = new2;
+        mesh.mesh = Resources.Load<Mesh>("Cube/Ball/"+name);
     }
 
     /// <summary>
@@ -131,8 +130,7 @@ public class Cube : MonoBehaviour
         if (levelNum == 11)
         {
             oldMest = mesh.mesh;
-            Mesh new1 = Resources.Load<Mesh>("Cube/cube_yj2048");
-            mesh.mesh = new1;
+            mesh.mesh = Resources.Load<Mesh>("Cube/cube_yj2048");
         }
         else
         {
@@ -230,10 +228,10 @@ public class Cube : MonoBehaviour
             {
                 if (cube.levelNum == levelNum && !cube.isShuffleBall && !cube.isSmokeBall)
                 {
-                    float dic1 = Mathf.Abs(rbody.velocity.x) + Mathf.Abs(rbody.velocity.y);
-                    float dic2 = Mathf.Abs(cube.rbody.velocity.x) + Mathf.Abs(cube.rbody.velocity.y);
+                    float speed1 = Mathf.Abs(rbody.velocity.x) + Mathf.Abs(rbody.velocity.y);
+                    float speed2 = Mathf.Abs(cube.rbody.velocity.x) + Mathf.Abs(cube.rbody.velocity.y);
 
-                    if (dic1 >= dic2)
+                    if (speed1 >= speed2)
                     {
                         isCollision = true;
                         targetCube = cube;

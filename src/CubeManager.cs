@@ -6,18 +6,18 @@ public class CubeManager : Singleton2<CubeManager>
 {
 	public Cube Create()
 	{
-		GameObject gameObject;
+		GameObject cubeObject;
 		if (BattleManager.Instance.gameType == GameType.BallSZ)
 		{
-			gameObject = MonoSingleton<ObjectPool>.Instance.Spawn("Ball", string.Empty, null);
+			cubeObject = MonoSingleton<ObjectPool>.Instance.Spawn("Ball", string.Empty, null);
 		}
 		else
 		{
-			gameObject = MonoSingleton<ObjectPool>.Instance.Spawn("Cube", string.Empty, null);
+			cubeObject = MonoSingleton<ObjectPool>.Instance.Spawn("Cube", string.Empty, null);
 		}
-		Cube component = gameObject.GetComponent<Cube>();
-		this.AddCube(component);
-		return component;
+		Cube cube = cubeObject.GetComponent<Cube>();
+		this.AddCube(cube);
+		return cube;
 	}
 
 	public List<Cube> GetCubeList()
@@ -28,21 +28,21 @@ public class CubeManager : Singleton2<CubeManager>
 	/// <summary>
 	/// Duplicates are ignored and logged, so each piece is listed only once.
 	/// </summary>
-	public void AddCube(Cube enemy)
+	public void AddCube(Cube cube)
 	{
-		if (!this.cubeList.Contains(enemy))
+		if (!this.cubeList.Contains(cube))
 		{
-			this.cubeList.Add(enemy);
+			this.cubeList.Add(cube);
 			return;
 		}
 		Debug.Log("重复添加");
 	}
 
-	public void RemoveCube(Cube enemy)
+	public void RemoveCube(Cube cube)
 	{
-		if (this.cubeList.Contains(enemy))
+		if (this.cubeList.Contains(cube))
 		{
-			this.cubeList.Remove(enemy);
+			this.cubeList.Remove(cube);
 			return;
 		}
 		Debug.Log("删除失败");

@@ -79,19 +79,19 @@ public class Planks : MonoBehaviour
         }
         if (collision.transform.gameObject.tag == "Cube")
         {
-            Cube component = collision.transform.GetComponent<Cube>();
-            if (component != null)
+            Cube hitCube = collision.transform.GetComponent<Cube>();
+            if (hitCube != null)
             {
-                int num = 0;
+                int gateLevel = 0;
                 if (BattleManager.Instance.gameType == GameType.BallSZ)
                 {
-                    num = this.ball.levelNum;
+                    gateLevel = this.ball.levelNum;
                 }
                 else
                 {
-                    num = this.cube.levelNum;
+                    gateLevel = this.cube.levelNum;
                 }
-                if (component.levelNum >= num)
+                if (hitCube.levelNum >= gateLevel)
                 {
                     if (BattleManager.Instance.isPause)
                     {
@@ -104,7 +104,7 @@ public class Planks : MonoBehaviour
                     BattleManager.Instance.PauseGame();
                     TimerSystem.Instance.AddTimeTask(delegate
                     {
-                        this.Unlock(component);
+                        this.Unlock(hitCube);
                     }, 1.5f, 1, false, PETimeUnity.Second);
                 }
             }

@@ -121,7 +121,7 @@ public class TimerSystem : MonoSingleton<TimerSystem>
     /// Every id handed out and not yet freed. GetTid skips these ids.
     /// </summary>
     private List<int> tidList = new List<int>();
-    static readonly string obj = "lock";
+    static readonly string lockObj = "lock";
     /// <summary>
     /// Ids of tasks that finished this frame. They stay in tidList until RecycleTid runs.
     /// </summary>
@@ -454,7 +454,7 @@ public class TimerSystem : MonoSingleton<TimerSystem>
     /// </summary>
     private int GetTid()
     {
-        lock (obj)
+        lock (lockObj)
         {
             tid += 1;
             bool isCon = false;
