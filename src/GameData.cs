@@ -220,7 +220,8 @@ public class GameData:Singleton2<GameData>
   //返回下次复活时间
   public string GetResurgenceCD()
   {
-    // Throws if ResurgenceTime was never written, since the default save leaves it null.
+    // A save that never revived holds null, which converts to DateTime.MinValue, so the cooldown
+    // is already over.
     System.DateTime oldTime = System.Convert.ToDateTime(PlayerInfo.ResurgenceTime);
     System.TimeSpan ts1 = System.DateTime.Now-oldTime;
     if (ts1.TotalSeconds>cd) {

@@ -12,7 +12,7 @@ public class PropsPanel : BasePanel {
 	public Button closeBtn;
 	// Use this for initialization
 	void Start () {
-			List<PropShopInfo> infoList = Singleton2<StaticData>.Instance.GetPropShowInfoList();
+			List<PropShopInfo> infoList = Singleton2<StaticData>.Instance.GetPropShopInfoList();
 			for (int i = 0; i < buyBtns.Length; i++) {
 				PropShopInfo info = infoList[i];
 				buyTexts[i].text = info.Price;

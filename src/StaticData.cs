@@ -20,7 +20,7 @@ public class StaticData:Singleton2<StaticData>
       private readonly float FileVersion = 1.9f;
       //静态表单
       private Dictionary<int,LevelInfo> levelInfoDic = new Dictionary<int, LevelInfo>();
-      private Dictionary<int,PropShopInfo> propShowInfoDic = new Dictionary<int, PropShopInfo>();
+      private Dictionary<int,PropShopInfo> propShopInfoDic = new Dictionary<int, PropShopInfo>();
       private Dictionary<int,BallInfo> ballInfoDic = new Dictionary<int, BallInfo>();
       private Dictionary<int,SkinInfo> skinInfoDic = new Dictionary<int, SkinInfo>();
       private Dictionary<int,DialInfo> dialInfoDic = new Dictionary<int, DialInfo>();
@@ -101,25 +101,25 @@ public class StaticData:Singleton2<StaticData>
       {
         // Each table is read from Resources/Config/ under the class name; a missing file returns
         // null and the loop throws on Length.
-        LevelInfo[] info1 = LoadInfo<LevelInfo>(ConfigPath,typeof(LevelInfo).ToString());
-        for (int i = 0; i < info1.Length; i++) {
-          levelInfoDic.Add(info1[i].ID,info1[i]);
+        LevelInfo[] levelInfos = LoadInfo<LevelInfo>(ConfigPath,typeof(LevelInfo).ToString());
+        for (int i = 0; i < levelInfos.Length; i++) {
+          levelInfoDic.Add(levelInfos[i].ID,levelInfos[i]);
         }
-        PropShopInfo[] info2 = LoadInfo<PropShopInfo>(ConfigPath,typeof(PropShopInfo).ToString());
-        for (int i = 0; i < info2.Length; i++) {
-          propShowInfoDic.Add(info2[i].ID,info2[i]);
+        PropShopInfo[] propShopInfos = LoadInfo<PropShopInfo>(ConfigPath,typeof(PropShopInfo).ToString());
+        for (int i = 0; i < propShopInfos.Length; i++) {
+          propShopInfoDic.Add(propShopInfos[i].ID,propShopInfos[i]);
         }
-        BallInfo[] info3 = LoadInfo<BallInfo>(ConfigPath,typeof(BallInfo).ToString());
-        for (int i = 0; i < info3.Length; i++) {
-          ballInfoDic.Add(info3[i].ID,info3[i]);
+        BallInfo[] ballInfos = LoadInfo<BallInfo>(ConfigPath,typeof(BallInfo).ToString());
+        for (int i = 0; i < ballInfos.Length; i++) {
+          ballInfoDic.Add(ballInfos[i].ID,ballInfos[i]);
         }
-        SkinInfo[] info4 = LoadInfo<SkinInfo>(ConfigPath,typeof(SkinInfo).ToString());
-        for (int i = 0; i < info4.Length; i++) {
-          skinInfoDic.Add(info4[i].ID,info4[i]);
+        SkinInfo[] skinInfos = LoadInfo<SkinInfo>(ConfigPath,typeof(SkinInfo).ToString());
+        for (int i = 0; i < skinInfos.Length; i++) {
+          skinInfoDic.Add(skinInfos[i].ID,skinInfos[i]);
         }
-        DialInfo[] info5 = LoadInfo<DialInfo>(ConfigPath,typeof(DialInfo).ToString());
-        for (int i = 0; i < info5.Length; i++) {
-          dialInfoDic.Add(info5[i].ID,info5[i]);
+        DialInfo[] dialInfos = LoadInfo<DialInfo>(ConfigPath,typeof(DialInfo).ToString());
+        for (int i = 0; i < dialInfos.Length; i++) {
+          dialInfoDic.Add(dialInfos[i].ID,dialInfos[i]);
         }
 
       }
@@ -204,9 +204,9 @@ public class StaticData:Singleton2<StaticData>
         return score;
       }
       //获得商店道具的列表
-      public List<PropShopInfo> GetPropShowInfoList()
+      public List<PropShopInfo> GetPropShopInfoList()
       {
-        return propShowInfoDic.GetValueList();
+        return propShopInfoDic.GetValueList();
       }
       //获取球球列表
       public List<BallInfo> GetBallInfoList()

@@ -64,7 +64,7 @@ public static class SceneBuilder
     static int TableRows(string field)
     {
         StaticData data = Singleton2<StaticData>.Instance;
-        if (field.StartsWith("buy")) return data.GetPropShowInfoList().Count;
+        if (field.StartsWith("buy")) return data.GetPropShopInfoList().Count;
         return field.StartsWith("ball") ? data.GetBallInfoList().Count : data.GetSkinInfoList().Count;
     }
 
