@@ -2,7 +2,7 @@ using System.IO;
 using System.Linq;
 using Xunit;
 
-/// <summary>The panel jobs, each from the player's start.</summary>
+/// <summary>What each panel does, each case run from the player's start.</summary>
 public class PanelTests
 {
     static BattleManager Battle => MonoSingleton<BattleManager>.Instance;

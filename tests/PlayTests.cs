@@ -3,7 +3,7 @@ using EngineHost;
 using System.Linq;
 using Xunit;
 
-/// <summary>The play jobs, each from the player's start.</summary>
+/// <summary>Playing the game, each case run from the player's start.</summary>
 public class PlayTests
 {
     static BattleManager Battle => MonoSingleton<BattleManager>.Instance;

@@ -4,7 +4,7 @@ using EngineHost;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The rules the play jobs rest on.</summary>
+/// <summary>The rules that play rests on.</summary>
 public class RuleTests
 {
     [Fact]
